@@ -20,6 +20,10 @@ namespace BrileVan
         private System.ComponentModel.IContainer components = null;
         internal Microsoft.Office.Tools.Ribbon.RibbonGroup group1;
         internal Microsoft.Office.Tools.Ribbon.RibbonTab tab1;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnReportPhishing;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnNeedHelp;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton bntAbout;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnSettings;
 
         public Ribbon1()
             : base(Globals.Factory.GetRibbonFactory())
