@@ -37,8 +37,7 @@ namespace BrileVan
             string json;
             List<string> list = new List<string>() { phish_key };
             json = JsonConvert.SerializeObject(list);
-            // The query values are appended without URL encoding.
-            return await PostAsync("receiver-com-add-in.php?phish_key=" + phish_key + "&ip_address=" + ip_address, json);
+            return await PostAsync("receiver-com-add-in.php?phish_key=" + Uri.EscapeDataString(phish_key) + "&ip_address=" + Uri.EscapeDataString(ip_address), json);
         }
         public static async Task<JObject> getAccountIDFromEmails(List<string> data)
         {

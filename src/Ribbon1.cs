@@ -120,6 +120,7 @@ namespace BrileVan
         private void Ribbon1_Load(object sender, RibbonUIEventArgs e)
         {
             int accountID = 0;
+            SetSettingsTimer();
 
             try
             {
@@ -386,16 +387,17 @@ namespace BrileVan
                             successOrError = "error";
                             bodyMessage += "Error: An issue occured while forwarding suspected phishing email " + objRawMail.SenderEmailAddress + " - " + objRawMail.Subject + "\n";
                         }
-                        if (!selectionMade)
-                        {
-                            MessageBox.Show("Please select a message to report.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                        }
                     }
                     else
                     {
                         successOrError = "error";
                         bodyMessage += "Error: The selected message is not reportable. \n";
                     }
+                }
+                if (!selectionMade)
+                {
+                    MessageBox.Show("Please select a message to report.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    return;
                 }
                 if (!confirmationMessage.Trim().Equals("") && successOrError.Equals("error"))
                 {
