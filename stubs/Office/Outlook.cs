@@ -26,7 +26,7 @@ namespace Microsoft.Office.Interop.Outlook
     public class NameSpace
     {
         public Accounts Accounts { get; } = new Accounts();
-        public Recipient CurrentUser { get; set; } = new Recipient();
+        public Recipient CurrentUser { get; } = new Recipient();
         public BindingList<MailItem> Inbox { get; } = new BindingList<MailItem>();
         public BindingList<MailItem> SentItems { get; } = new BindingList<MailItem>();
         public BindingList<MailItem> DeletedItems { get; } = new BindingList<MailItem>();
@@ -47,7 +47,7 @@ namespace Microsoft.Office.Interop.Outlook
     public class Recipient
     {
         public string Address { get; set; }
-        public AddressEntry AddressEntry { get; set; } = new AddressEntry();
+        public AddressEntry AddressEntry { get; } = new AddressEntry();
     }
 
     public class Recipients : List<Recipient>
