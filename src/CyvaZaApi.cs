@@ -47,7 +47,7 @@ namespace BrileVan
         }
         public static async Task<string> Get(string address)
         {
-            return (await GetAsync(address)).ToString();
+            return (await GetAsync(address))?.ToString();
         }
         private static async Task<JObject> GetAsync(string uri)
         {
@@ -64,12 +64,13 @@ namespace BrileVan
             // not just this client.
             ServicePointManager.Expect100Continue = true;
             ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
-            HttpClient client = new HttpClient();
             string result;
-
-            // GetStringAsync throws on a non-success status, so HTTP errors propagate while bad
-            // JSON yields null.
-            result = await client.GetStringAsync(url);
+            using (HttpClient client = new HttpClient())
+            {
+                // GetStringAsync throws on a non-success status, so HTTP errors propagate while bad
+                // JSON yields null.
+                result = await client.GetStringAsync(url);
+            }
             JObject jresult = null;
             try
             {
@@ -90,21 +91,25 @@ namespace BrileVan
         {
             ServicePointManager.Expect100Continue = true;
             ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
-            HttpClient client = new HttpClient();
-            var string_content = new StringContent(json, Encoding.UTF8, "application/json");
-            // Unlike the GET path, a non-success status is not thrown; its body is parsed like any
-            // other.
-            var response = await client.PostAsync(url, string_content);
-            JObject jresult = null;
-            try
+            using (HttpClient client = new HttpClient())
             {
-                jresult = JObject.Parse(await response.Content.ReadAsStringAsync());
-            }
-            catch (Exception)
-            {
+                var string_content = new StringContent(json, Encoding.UTF8, "application/json");
+                // Unlike the GET path, a non-success status is not thrown; its body is parsed like any
+                // other.
+                using (var response = await client.PostAsync(url, string_content))
+                {
+                    JObject jresult = null;
+                    try
+                    {
+                        jresult = JObject.Parse(await response.Content.ReadAsStringAsync());
+                    }
+                    catch (Exception)
+                    {
 
+                    }
+                    return jresult;
+                }
             }
-            return jresult;
 
         }
         /// <summary>

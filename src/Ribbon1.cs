@@ -149,10 +149,10 @@ namespace BrileVan
                     {
                         var accountIDResponse = r.Result;
 
-                        string inboxaddon_nontest_emails = accountIDResponse["inbox_addon_non_test_emails"].ToString();
+                        string inboxaddon_nontest_emails = accountIDResponse?["inbox_addon_non_test_emails"]?.ToString() ?? "";
                         Properties.Settings.Default.inbox_addon_non_test_emails = inboxaddon_nontest_emails;
 
-                        if (!String.IsNullOrEmpty(accountIDResponse["account_id"].ToString()))
+                        if (!String.IsNullOrEmpty(accountIDResponse?["account_id"]?.ToString()))
                         {
                             Properties.Settings.Default.account_id = int.Parse(accountIDResponse["account_id"].ToString());
                         }
@@ -162,7 +162,7 @@ namespace BrileVan
                         }
                         if (String.IsNullOrEmpty(Properties.Settings.Default.account_email))
                         {
-                            Properties.Settings.Default.account_email = accountIDResponse["email"].ToString();
+                            Properties.Settings.Default.account_email = accountIDResponse?["email"]?.ToString() ?? "";
                         }
 
                         Properties.Settings.Default.Save();
@@ -298,22 +298,22 @@ namespace BrileVan
                                     if (strActionID.Equals("") && actionID.Contains("phlogo_"))
                                     {
                                         strTemp = actionID.Substring(actionID.IndexOf("phlogo_") + 7);
-                                        strActionID = strTemp.Substring(0, strTemp.IndexOf("."));
+                                        strActionID = strTemp.Split('.')[0];
                                     }
                                     if (strActionID.Equals("") && actionID.Contains("phiframe_"))
                                     {
                                         strTemp = actionID.Substring(actionID.IndexOf("phiframe_") + 9);
-                                        strActionID = strTemp.Substring(0, strTemp.IndexOf("."));
+                                        strActionID = strTemp.Split('.')[0];
                                     }
                                     if (strActionID.Equals("") && actionID.Contains("phbgsound_"))
                                     {
                                         strTemp = actionID.Substring(actionID.IndexOf("phbgsound_") + 10);
-                                        strActionID = strTemp.Substring(0, strTemp.IndexOf("."));
+                                        strActionID = strTemp.Split('.')[0];
                                     }
                                     if (strActionID.Equals("") && actionID.Contains("?k="))
                                     {
                                         strTemp = actionID.Substring(actionID.IndexOf("?k=") + 3);
-                                        strActionID = strTemp.Substring(0, 40);
+                                        strActionID = strTemp.Substring(0, Math.Min(40, strTemp.Length));
                                     }
                                 }
                                 catch (Exception ex)
