@@ -281,68 +281,65 @@ namespace BrileVan
                         selectionMade = true;
                         objRawMail = (Microsoft.Office.Interop.Outlook.MailItem)item;
 
-                        string actionID = objRawMail.Body.ToString();
+                        string mailBody = objRawMail.Body;
                         string strActionID = "";
                         
                         Microsoft.Office.Interop.Outlook.MailItem mail;
                         Microsoft.Office.Interop.Outlook.AddressEntry sender;
 
                         
-                        if (actionID.Contains("?k=") || actionID.Contains("phlogo_") || actionID.Contains("phiframe_") || actionID.Contains("phbgsound_"))
+                        if (mailBody.Contains("?k=") || mailBody.Contains("phlogo_") || mailBody.Contains("phiframe_") || mailBody.Contains("phbgsound_"))
                         {
-                            if (actionID.Contains("?k=") || actionID.Contains("phlogo_") || actionID.Contains("phiframe_") || actionID.Contains("phbgsound_"))
+                            try
                             {
-                                try
+                                string strTemp = "";
+                                if (strActionID.Equals("") && mailBody.Contains("phlogo_"))
                                 {
-                                    string strTemp = "";
-                                    if (strActionID.Equals("") && actionID.Contains("phlogo_"))
-                                    {
-                                        strTemp = actionID.Substring(actionID.IndexOf("phlogo_") + 7);
-                                        strActionID = strTemp.Split('.')[0];
-                                    }
-                                    if (strActionID.Equals("") && actionID.Contains("phiframe_"))
-                                    {
-                                        strTemp = actionID.Substring(actionID.IndexOf("phiframe_") + 9);
-                                        strActionID = strTemp.Split('.')[0];
-                                    }
-                                    if (strActionID.Equals("") && actionID.Contains("phbgsound_"))
-                                    {
-                                        strTemp = actionID.Substring(actionID.IndexOf("phbgsound_") + 10);
-                                        strActionID = strTemp.Split('.')[0];
-                                    }
-                                    if (strActionID.Equals("") && actionID.Contains("?k="))
-                                    {
-                                        strTemp = actionID.Substring(actionID.IndexOf("?k=") + 3);
-                                        strActionID = strTemp.Substring(0, Math.Min(40, strTemp.Length));
-                                    }
+                                    strTemp = mailBody.Substring(mailBody.IndexOf("phlogo_") + 7);
+                                    strActionID = strTemp.Split('.')[0];
                                 }
-                                catch (Exception ex)
+                                if (strActionID.Equals("") && mailBody.Contains("phiframe_"))
                                 {
-                                    MessageBox.Show("Exception (line 209) has been caught: " + ex.Message, "TEST", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                    strTemp = mailBody.Substring(mailBody.IndexOf("phiframe_") + 9);
+                                    strActionID = strTemp.Split('.')[0];
                                 }
-                                //action id has been obtained
-                                if (!strActionID.Equals(""))
+                                if (strActionID.Equals("") && mailBody.Contains("phbgsound_"))
                                 {
-                                    string localIP = GetLocalIPAddress();
-                                    if (localIP == null) localIP = "";
+                                    strTemp = mailBody.Substring(mailBody.IndexOf("phbgsound_") + 10);
+                                    strActionID = strTemp.Split('.')[0];
+                                }
+                                if (strActionID.Equals("") && mailBody.Contains("?k="))
+                                {
+                                    strTemp = mailBody.Substring(mailBody.IndexOf("?k=") + 3);
+                                    strActionID = strTemp.Substring(0, Math.Min(40, strTemp.Length));
+                                }
+                            }
+                            catch (Exception ex)
+                            {
+                                MessageBox.Show("Exception (line 209) has been caught: " + ex.Message, "TEST", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            }
+                            //action id has been obtained
+                            if (!strActionID.Equals(""))
+                            {
+                                string localIP = GetLocalIPAddress();
+                                if (localIP == null) localIP = "";
 
-                                    CyvaZaApi.logReportAction(strActionID, localIP).ContinueWith(r =>
+                                CyvaZaApi.logReportAction(strActionID, localIP).ContinueWith(r =>
+                                {
+                                    var logReportActionResult = r.Result;
+                                    try
                                     {
-                                        var logReportActionResult = r.Result;
-                                        try
+                                        if (String.IsNullOrEmpty(logReportActionResult["success"].ToString()) ||
+                                            !logReportActionResult["success"].ToString().Equals("true"))
                                         {
-                                            if (String.IsNullOrEmpty(logReportActionResult["success"].ToString()) ||
-                                                !logReportActionResult["success"].ToString().Equals("true"))
-                                            {
-                                                MessageBox.Show("There was a problem reporting the message: " + logReportActionResult["error_message"]?.ToString(), "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                            }
+                                            MessageBox.Show("There was a problem reporting the message: " + logReportActionResult["error_message"]?.ToString(), "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                                         }
-                                        catch (Exception t)
-                                        {
-                                            MessageBox.Show("There was an error: " + t.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                        }
-                                    });
-                                }
+                                    }
+                                    catch (Exception t)
+                                    {
+                                        MessageBox.Show("There was an error: " + t.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                    }
+                                });
                             }
                         }
                         mail = Globals.ThisAddIn.Application.CreateItem(Microsoft.Office.Interop.Outlook.OlItemType.olMailItem) as Microsoft.Office.Interop.Outlook.MailItem;
