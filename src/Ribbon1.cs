@@ -258,9 +258,9 @@ namespace BrileVan
             reportEmail();
         }
 
-        public Settings _f2;
-        public Help _f3;
-        public About _f4;
+        public Settings _settingsForm;
+        public Help _helpForm;
+        public About _aboutForm;
 
         protected Microsoft.Office.Interop.Outlook.Application App;
 
@@ -556,15 +556,15 @@ namespace BrileVan
 
         public void unsetSettings()
         {
-            _f2 = null;
+            _settingsForm = null;
         }
 
         private void btnSettings_Click(object sender, RibbonControlEventArgs e)
         {
             try
             {
-                if (_f2 == null) _f2 = new Settings();
-                _f2.Show();
+                if (_settingsForm == null) _settingsForm = new Settings();
+                _settingsForm.Show();
             }
             catch
             {
@@ -572,30 +572,30 @@ namespace BrileVan
         }
         public void unsetHelp()
         {
-            _f3 = null;
+            _helpForm = null;
         }
 
         private void btnNeedHelp_Click(object sender, RibbonControlEventArgs e)
         {
             try
             {
-                if (_f3 == null) _f3 = new Help();
-                _f3.Show();
+                if (_helpForm == null) _helpForm = new Help();
+                _helpForm.Show();
             }
             catch { }
         }
 
         public void unsetAbout()
         {
-            _f4 = null;
+            _aboutForm = null;
         }
 
         private void bntAbout_Click(object sender, RibbonControlEventArgs e)
         {
             try
             {
-                if (_f4 == null) _f4 = new About();
-                _f4.Show();
+                if (_aboutForm == null) _aboutForm = new About();
+                _aboutForm.Show();
             }
             catch { }
         }

@@ -198,19 +198,19 @@ namespace BrileVan.Tests
         public void SettingsSavesTheChangedFields()
         {
             Click(Ribbon.btnSettings);
-            Ribbon._f2.txtReporterEmail.Text = "soc@example.com";
-            Ribbon._f2.chkAutoDelete.Checked = true;
-            Ribbon._f2.btnSave.PerformClick();
+            Ribbon._settingsForm.txtReporterEmail.Text = "soc@example.com";
+            Ribbon._settingsForm.chkAutoDelete.Checked = true;
+            Ribbon._settingsForm.btnSave.PerformClick();
 
-            Assert.Null(Ribbon._f2);
+            Assert.Null(Ribbon._settingsForm);
             settings.Reload();
             Assert.Equal("soc@example.com", settings.reporter_email_address);
             Assert.True(settings.automatic_email_delete);
         }
 
         [Theory]
-        [InlineData("btnNeedHelp", "_f3")]
-        [InlineData("bntAbout", "_f4")]
+        [InlineData("btnNeedHelp", "_helpForm")]
+        [InlineData("bntAbout", "_aboutForm")]
         public void WindowOpensAndANewOneOpensAfterItIsClosed(string button, string window)
         {
             var ribbonButton = (Microsoft.Office.Tools.Ribbon.RibbonButton)typeof(Ribbon1).GetField(button, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Ribbon);
