@@ -51,11 +51,11 @@ namespace BrileVan
         }
         private static async Task<JObject> GetAsync(string uri)
         {
-            return await GetAsyncURL(Properties.Settings.Default.api_address.ToString() + uri);
+            return await GetAsyncURL(Properties.Settings.Default.api_address + uri);
         }
         private static async Task<JObject> GetAsyncAPI(string uri)
         {
-            return await GetAsyncURL(Properties.Settings.Default.api_address.ToString() + uri);
+            return await GetAsyncURL(Properties.Settings.Default.api_address + uri);
         }
 
         private static async Task<JObject> GetAsyncURL(string url)
@@ -81,11 +81,11 @@ namespace BrileVan
         }
         private static async Task<JObject> PostAsync(string endpoint, string json)
         {
-            return await PostAsyncURL(Properties.Settings.Default.api_address.ToString() + endpoint, json);
+            return await PostAsyncURL(Properties.Settings.Default.api_address + endpoint, json);
         }
         private static async Task<JObject> PostAsyncAPI(string endpoint, string json)
         {
-            return await PostAsyncURL(Properties.Settings.Default.api_address.ToString() + endpoint, json);
+            return await PostAsyncURL(Properties.Settings.Default.api_address + endpoint, json);
         }
         private static async Task<JObject> PostAsyncURL( string url, string json)
         {
